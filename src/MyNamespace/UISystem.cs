@@ -65,7 +65,7 @@ public class UISystem : MyNamespace.P
 
     // Use this for initialization
     void Start () {
-
+        StartCoroutine(MyButtonCheck());
     }
 
     public void ToBlack(bool val)

@@ -1,0 +1,7 @@
+/// <summary>
+/// Movement settings of TestPlayer; nothing reads them yet.
+/// </summary>
+[System.Serializable]
+public class MovementProperties
+{
+}
