@@ -285,7 +285,7 @@ public class Room
         labels.targetsText = core.coreColumns.Select(c => Make("Label Point " + c.name, c.transform, new Vector3(0, 1, 0)).transform).ToArray();
         labels.texts = core.coreColumns.Select(c => UI<Text>("Label " + c.name, labels.transform).rectTransform).ToArray();
         labels.linesPos = core.coreColumns.Select(c => UI<Image>("Line " + c.name, labels.transform).rectTransform).ToArray();
-        labels.destsPos = core.coreColumns.Select((c, i) => UI<Image>("Line End " + c.name, labels.transform).rectTransform).ToArray();
+        labels.destsPos = core.coreColumns.Select(c => UI<Image>("Line End " + c.name, labels.transform).rectTransform).ToArray();
         for (int i = 0; i < 3; i++) labels.destsPos[i].anchoredPosition = new Vector2(400 + 560 * i, 900);
         labels.startPos = UI<Image>("Lines Start", labels.transform).rectTransform;
         labels.destPos = UI<Image>("Lines End", labels.transform).rectTransform;

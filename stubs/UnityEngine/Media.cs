@@ -12,9 +12,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Shader shader;
-
-        public Material(Shader shader) { this.shader = shader; name = shader.name; }
+        public Material(Shader shader) { name = shader.name; }
 
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0; }
