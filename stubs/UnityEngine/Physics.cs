@@ -77,7 +77,7 @@ namespace UnityEngine
         {
             hitInfo = default(RaycastHit);
             bool found = false;
-            foreach (BoxCollider c in Engine.components.OfType<BoxCollider>().ToList())
+            foreach (BoxCollider c in Engine.components.OfType<BoxCollider>())
             {
                 float distance;
                 Vector2 uv;
