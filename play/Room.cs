@@ -254,12 +254,14 @@ public class Room
         timer.normal = Color.white;
         timer.bad = Color.red;
 
-        // The intro screen: a surface in the room, and the GUI that a camera of its own sees on it.
+        // The intro screen: a surface in the room, and the GUI that a camera of its own sees on it: the
+        // chooser's panel with the language button in front of it.
         Box(Make("Intro Screen", null, new Vector3(-2, 1.6f, -5.9f)), new Vector3(2, 1.2f, 0.05f), default(Vector3), ScreenLayer);
         Transform gui = Make("Intro GUI", null, new Vector3(0, -100, 0)).transform;
         ui.guiCamera = Make("GUI Camera", gui, Vector3.zero, typeof(Camera)).GetComponent<Camera>();
         GameObject chooser = Make("Language Chooser", gui, new Vector3(0, 0, 2));
         Animator chooserAnimator = Anim(chooser, "Show", "Show", "Hide");
+        Box(chooser, new Vector3(2, 1.2f, 0.05f), new Vector3(0, 0, 0.1f), ScreenLayer);
         GameObject language = Make("Language Button", chooser.transform, Vector3.zero, typeof(Button));
         Box(language, new Vector3(1, 0.5f, 0.05f), default(Vector3), ScreenLayer);
         language.GetComponent<Button>().onClick.AddListener(() => ui.ChoosenLang(chooserAnimator));

@@ -956,7 +956,7 @@ public class GameManager : MonoBehaviour {
 
     private void Update()
     {
-        if (canInput)
+        if (canInput && !paused)
         {
             CastRay();
         }
@@ -1000,10 +1000,10 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        // A click works only while a button is selected, and CastRay keeps a selection only while
-        // canInput is true. One press stops both timers, fades back to ambient music and locks
-        // input until the command moves into place again.
-        if (Input.GetMouseButtonDown(0))
+        // A click works only while a button is selected and the game is not paused, and CastRay
+        // keeps a selection only while canInput is true. One press stops both timers, fades back to
+        // ambient music and locks input until the command moves into place again.
+        if (Input.GetMouseButtonDown(0) && !paused)
         {
             if (selectedBtn != null)
             {

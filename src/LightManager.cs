@@ -13,6 +13,8 @@ public class LightManager : MonoBehaviour {
 	public Animator[] roomLightsAnimators;
 
 	private float ambientScale = 0.3f;
+	// The running ambient fade; a new fade stops it, or the two would cancel out and never end.
+	private Coroutine ambientCor;
 
 	void Start() {
 		Init();
@@ -54,12 +56,14 @@ public class LightManager : MonoBehaviour {
 	// setup lights for game (turn lights on)
 	public void Begin() {
 		SwitchMainLight(false);
-		StartCoroutine(AmbientUp(0.7f));
+		if (ambientCor != null) StopCoroutine(ambientCor);
+		ambientCor = StartCoroutine(AmbientUp(0.7f));
 	}
 
 	public void Finished() {
 		SwitchMainLight(true);
-		StartCoroutine(AmbientDown(0.08f));
+		if (ambientCor != null) StopCoroutine(ambientCor);
+		ambientCor = StartCoroutine(AmbientDown(0.08f));
 	}
 
 	// passage lights
@@ -118,7 +122,8 @@ public class LightManager : MonoBehaviour {
 		foreach(Animator animator in roomLightsAnimators) {
 			animator.SetBool("Alarm", true);
 		}
-		StartCoroutine(AmbientDown(0.08f));
+		if (ambientCor != null) StopCoroutine(ambientCor);
+		ambientCor = StartCoroutine(AmbientDown(0.08f));
 	}
 
 	void Update() {

@@ -241,12 +241,17 @@ public class GameTests
     {
         StartRound();
         string seconds = ui.timerGlobal.textSec.text;
-        Do("key Q", "key Escape", "wait 3");
+        ColumnButton button = Current, other = game.GetCurColumn().GetButton(game.GetStep(1));
+        bool state = button.State;
+        Do("look " + button.Name, "key Q", "key Escape", "wait 3");
         Assert.False(Engine.Quit);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(seconds, ui.timerGlobal.textSec.text);
         Assert.True(game.blurMainCamera.enabled && game.grayMainCamera.enabled && game.quitMessage.activeSelf);
         Assert.Equal(-80, Mixer(game));
+        Do("click", "look " + other.Name);
+        Assert.Equal(state, button.State);
+        Assert.False(other.buttonLightOn.activeSelf);
         Do("key Escape");
         Assert.Equal(1, Time.timeScale);
         Assert.False(game.blurMainCamera.enabled);
@@ -275,7 +280,10 @@ public class GameTests
     [Fact]
     public void J14_LanguageButtonOpensTheIntroScreens()
     {
-        Do("look C1", "click", "wait 1");
+        Do("look C1", "click", "wait 1", "look Intro Screen", "key Escape", "click", "key Escape");
+        // From the button onto the chooser's panel beside it.
+        room.player.LookAt(GameObject.Find("Intro Screen").transform.position + new Vector3(0.4f, 0, 0));
+        Do("click", "wait 1");
         Assert.False(Said("hidden Intro GUI/Language Chooser"));
         Do("look Intro Screen", "click");
         WaitUntil(() => Said("hidden Intro GUI/GUI Background"), 5);

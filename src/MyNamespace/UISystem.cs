@@ -384,7 +384,8 @@ public class UISystem : MyNamespace.P
             Ray ray = playerCamera.ViewportPointToRay(new Vector3(0.5F, 0.5F, 0));
             RaycastHit hit;
             // Layer mask 1<<10 limits both raycasts to layer 10.
-            if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1<<10))
+            // Nothing is selected or clicked while the game is paused (timeScale 0).
+            if (Time.timeScale > 0 && Physics.Raycast(ray, out hit, Mathf.Infinity, 1<<10))
             {
                 if ((Object)hit.collider.gameObject.GetComponent<UnityEngine.UI.Text>())
                 {
@@ -393,7 +394,8 @@ public class UISystem : MyNamespace.P
                 Vector3 coord = new Vector3(hit.textureCoord.x, hit.textureCoord.y, 0);
                 Ray realray = guiCamera.ViewportPointToRay(coord);
                 RaycastHit hitbutton;
-                if (Physics.Raycast(realray, out hitbutton, Mathf.Infinity, 1<<10))
+                // A surface on the GUI layer that is not a button clears the selection too.
+                if (Physics.Raycast(realray, out hitbutton, Mathf.Infinity, 1<<10) && (Object)hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>())
                 {                  
                     if ((Object)hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>())
                     {
