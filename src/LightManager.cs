@@ -13,7 +13,6 @@ public class LightManager : MonoBehaviour {
 	public Animator[] roomLightsAnimators;
 
 	private float ambientScale = 0.3f;
-	// The running ambient fade; a new fade stops it, or the two would cancel out and never end.
 	private Coroutine ambientCor;
 
 	void Start() {
@@ -56,14 +55,12 @@ public class LightManager : MonoBehaviour {
 	// setup lights for game (turn lights on)
 	public void Begin() {
 		SwitchMainLight(false);
-		if (ambientCor != null) StopCoroutine(ambientCor);
-		ambientCor = StartCoroutine(AmbientUp(0.7f));
+		FadeAmbient(AmbientUp(0.7f));
 	}
 
 	public void Finished() {
 		SwitchMainLight(true);
-		if (ambientCor != null) StopCoroutine(ambientCor);
-		ambientCor = StartCoroutine(AmbientDown(0.08f));
+		FadeAmbient(AmbientDown(0.08f));
 	}
 
 	// passage lights
@@ -122,12 +119,18 @@ public class LightManager : MonoBehaviour {
 		foreach(Animator animator in roomLightsAnimators) {
 			animator.SetBool("Alarm", true);
 		}
-		if (ambientCor != null) StopCoroutine(ambientCor);
-		ambientCor = StartCoroutine(AmbientDown(0.08f));
+		FadeAmbient(AmbientDown(0.08f));
 	}
 
 	void Update() {
 
+	}
+
+	// One ambient fade at a time: a new fade stops the running one, or the two would cancel out
+	// and never end.
+	void FadeAmbient(IEnumerator fade) {
+		if (ambientCor != null) StopCoroutine(ambientCor);
+		ambientCor = StartCoroutine(fade);
 	}
 
 	IEnumerator AmbientUp(float val=0.7f) {		

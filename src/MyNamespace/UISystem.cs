@@ -397,18 +397,15 @@ public class UISystem : MyNamespace.P
                 // A surface on the GUI layer that is not a button clears the selection too.
                 if (Physics.Raycast(realray, out hitbutton, Mathf.Infinity, 1<<10) && (Object)hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>())
                 {                  
-                    if ((Object)hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>())
-                    {
-                        // Highlights on all other buttons are cleared first so that only the
-                        // button under the gaze stays highlighted.
-                        LeaveAllButtons();
-                        UnityEngine.UI.Button btn = hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>();
-                        curbutton = btn;
-                        UnityEngine.EventSystems.PointerEventData pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
-                        UnityEngine.EventSystems.ExecuteEvents.Execute(btn.gameObject, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
-                        if(!buttonsactive.Contains(btn))
-                            buttonsactive.Add(btn);
-                    }
+                    // Highlights on all other buttons are cleared first so that only the
+                    // button under the gaze stays highlighted.
+                    LeaveAllButtons();
+                    UnityEngine.UI.Button btn = hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>();
+                    curbutton = btn;
+                    UnityEngine.EventSystems.PointerEventData pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                    UnityEngine.EventSystems.ExecuteEvents.Execute(btn.gameObject, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+                    if(!buttonsactive.Contains(btn))
+                        buttonsactive.Add(btn);
                 }
                 else
                 {
