@@ -7,15 +7,15 @@ public class UINav : MonoBehaviour {
     int size = 9;
     // Use this for initialization
     void Start () {
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < size; i++)
         {
-            UnityEngine.UI.Image pipi;
-            pipi = Instantiate(imagePoint);
+            UnityEngine.UI.Image point;
+            point = Instantiate(imagePoint);
             // Dots are spread evenly over -200..200, e.g. with size 9 the step is 400/8 = 50, so
             // the dots sit at -200, -150, ..., 200.
-            pipi.rectTransform.position = new Vector3(-200 + (i * (400 / (size-1))),-76,0);
-            pipi.transform.SetParent(transform, false);
-            points.Add(pipi);
+            point.rectTransform.position = new Vector3(-200 + (i * (400 / (size-1))),-76,0);
+            point.transform.SetParent(transform, false);
+            points.Add(point);
         }
 	}
 	void Awake () {
