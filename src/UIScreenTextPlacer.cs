@@ -40,7 +40,7 @@ public class UIScreenTextPlacer : MonoBehaviour {
             Vector2 v3 = v2 - v1;
             // Atan2(x, y) measures the angle from the up axis, so a zero angle means the line
             // points straight up.
-            angle = (float)Mathf.Atan2(v3.x, v3.y) * 57.29578f; // CONVERT radians TO degrees (180/3.1415)
+            angle = Mathf.Atan2(v3.x, v3.y) * Mathf.Rad2Deg;
             linesPos[i].rotation = Quaternion.Euler(0, 0, -angle);
             // Line height equals the distance to its destination, so it reaches from the target to
             // the label point.
