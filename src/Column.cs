@@ -30,7 +30,7 @@ public class Column : MonoBehaviour
     {
         for (int i = 0; i < sizeRow * sizeColumn; i++)
         {
-            GameObject obj = Instantiate(buttonPrefab) as GameObject;
+            GameObject obj = Instantiate(buttonPrefab);
             obj.name = names[i];
             obj.transform.SetParent(transform, false);
             // Row by row from the top left, the middle button at the column's centre.

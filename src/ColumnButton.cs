@@ -84,7 +84,7 @@ public class ColumnButton : MonoBehaviour {
     private Vector3 selectScale;
     public void SetSign(GameObject _sign)
     {
-        buttonSign = Instantiate(_sign) as GameObject;
+        buttonSign = Instantiate(_sign);
         // False keeps local values, placing the sign relative to the sign place.
         buttonSign.transform.SetParent(buttonSignPlace.transform, false);
         buttonSign.transform.localPosition = Vector3.zero;

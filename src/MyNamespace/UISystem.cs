@@ -387,7 +387,7 @@ public class UISystem : MyNamespace.P
             // Nothing is selected or clicked while the game is paused (timeScale 0).
             if (Time.timeScale > 0 && Physics.Raycast(ray, out hit, Mathf.Infinity, 1<<10))
             {
-                if ((Object)hit.collider.gameObject.GetComponent<UnityEngine.UI.Text>())
+                if (hit.collider.gameObject.GetComponent<UnityEngine.UI.Text>())
                 {
 
                 }
@@ -395,7 +395,7 @@ public class UISystem : MyNamespace.P
                 Ray realray = guiCamera.ViewportPointToRay(coord);
                 RaycastHit hitbutton;
                 // A surface on the GUI layer that is not a button clears the selection too.
-                if (Physics.Raycast(realray, out hitbutton, Mathf.Infinity, 1<<10) && (Object)hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>())
+                if (Physics.Raycast(realray, out hitbutton, Mathf.Infinity, 1<<10) && hitbutton.collider.gameObject.GetComponent<UnityEngine.UI.Button>())
                 {                  
                     // Highlights on all other buttons are cleared first so that only the
                     // button under the gaze stays highlighted.
