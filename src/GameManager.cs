@@ -416,8 +416,8 @@ public class GameManager : MonoBehaviour {
             // Each column takes its own block of nine names and nine signs: column 0 gets 0–8,
             // column 1 gets 9–17, column 2 gets 18–26. This needs btnNames to hold at least 27
             // entries and buttonSigns at least as many signs as nine per column.
-            List<string> btns = btnNames.GetRange(c * 9, 9);
-            List<GameObject> signs = buttonSigns.GetRange(c * 9, 9);
+            List<string> btns = btnNames.GetRange(c * MAXSTEPS, MAXSTEPS);
+            List<GameObject> signs = buttonSigns.GetRange(c * MAXSTEPS, MAXSTEPS);
             column.GenerateButtons(btns, signs, spacings);
             c++;
 
