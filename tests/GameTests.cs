@@ -8,8 +8,8 @@ using Xunit;
 // The engine stand-in is one static world, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One short test a job of PLAN.md, played in the start's room the way the start drives it, then the
-// rules that the jobs rest on.
+// One short test for each thing the game does, played in the start's room the way the start drives
+// it, then the rules that these rest on.
 public class GameTests
 {
     readonly Room room = Room.Build();
@@ -55,7 +55,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_StartDealsShuffledButtonsAndFadesIn()
+    public void StartDealsShuffledButtonsAndFadesIn()
     {
         string[] names = game.columns.SelectMany(c => Enumerable.Range(0, 9).Select(i => c.GetButton(i).Name)).ToArray();
         Assert.Equal(27, names.Distinct().Count());
@@ -69,7 +69,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_RoomCentreStartsARound()
+    public void RoomCentreStartsARound()
     {
         StartRound();
         Assert.True(Said("Global Timer/Timer Minutes: 01") && Said("Global Timer/Timer Seconds: 00"));
@@ -84,7 +84,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_GazeWithinReachLightsAButton()
+    public void GazeWithinReachLightsAButton()
     {
         StartRound();
         ColumnButton button = game.GetCurColumn().GetButton(0);
@@ -97,7 +97,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_RightPressSwitchesAndBringsTheNextCommand()
+    public void RightPressSwitchesAndBringsTheNextCommand()
     {
         StartRound();
         ColumnButton button = Current;
@@ -113,7 +113,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_NineRightPressesCompleteTheColumn()
+    public void NineRightPressesCompleteTheColumn()
     {
         StartRound();
         for (int i = 0; i < 9; i++)
@@ -130,7 +130,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_WrongPressLosesTheSync()
+    public void WrongPressLosesTheSync()
     {
         StartRound();
         ColumnButton wrong = game.GetCurColumn().GetButton(game.GetStep(1));
@@ -148,7 +148,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_NoPressInTenSecondsLosesTheSync()
+    public void NoPressInTenSecondsLosesTheSync()
     {
         StartRound();
         Do("wait 9.9");
@@ -161,7 +161,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_GlobalTimeRunOutAfterAPressSetsOffTheAlarm()
+    public void GlobalTimeRunOutAfterAPressSetsOffTheAlarm()
     {
         StartRound();
         PressRight();
@@ -183,7 +183,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_NoPressEverLeadsToTheTrueEnding()
+    public void NoPressEverLeadsToTheTrueEnding()
     {
         Do("walk room centre");
         WaitUntil(() => Engine.Quit, 200);
@@ -196,7 +196,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_ThreeCompleteColumnsOpenTheDoor()
+    public void ThreeCompleteColumnsOpenTheDoor()
     {
         StartRound();
         for (int i = 0; i < 27; i++)
@@ -216,7 +216,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_ThePassageLeadsBackIntoTheRoom()
+    public void ThePassageLeadsBackIntoTheRoom()
     {
         foreach (Column column in game.columns) column.SetFinished(true);
         game.CheckWhatToDo();
@@ -237,7 +237,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_EscapePausesAndQQuits()
+    public void EscapePausesAndQQuits()
     {
         StartRound();
         string seconds = ui.timerGlobal.textSec.text;
@@ -261,7 +261,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_ToBlackFadesOutAndBack()
+    public void ToBlackFadesOutAndBack()
     {
         Do("walk room centre", "wait 1", "walk start");
         game.ToBlack();
@@ -278,7 +278,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_LanguageButtonOpensTheIntroScreens()
+    public void LanguageButtonOpensTheIntroScreens()
     {
         Do("look C1", "click", "wait 1", "look Intro Screen", "key Escape", "click", "key Escape");
         // From the button onto the chooser's panel beside it.
@@ -293,7 +293,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J15_MessagesShowPaddedAndResetRemovesThem()
+    public void MessagesShowPaddedAndResetRemovesThem()
     {
         ScreenEffectManager effects = game.GetComponent<ScreenEffectManager>();
         effects.StartShowMessages();
@@ -314,7 +314,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J16_LabelsFollowTheirTargets()
+    public void LabelsFollowTheirTargets()
     {
         UIScreenTextPlacer labels = GameObject.Find("Labels").GetComponent<UIScreenTextPlacer>();
         Do("wait 0.1");
@@ -338,7 +338,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J17_ImageEffectsSetTheirShaderValues()
+    public void ImageEffectsSetTheirShaderValues()
     {
         CC_Sharpen sharpen = Camera.main.GetComponent<CC_Sharpen>();
         sharpen.strength = 0;
@@ -363,7 +363,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J18_LightsFollowTheRoundAndTheAlarm()
+    public void LightsFollowTheRoundAndTheAlarm()
     {
         LightManager lights = game.lightManager;
         Assert.Equal(0.08f, RenderSettings.ambientIntensity, 3);
@@ -384,7 +384,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J19_PrintWritesToTheLog()
+    public void PrintWritesToTheLog()
     {
         MyNamespace.P.Print("hello from the game");
         Assert.EndsWith("log: hello from the game", Engine.Log.Last());
